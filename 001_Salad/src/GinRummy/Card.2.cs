@@ -6,7 +6,7 @@ namespace GinRummy
 {
 	public enum CardSize 
 	{ 
-		Large120 = 0,
+		Large = 0,
 		Extra150 = 1		
 	}
 
@@ -42,7 +42,8 @@ namespace GinRummy
 		[EnumMember]
 		Two = 11,
 		[EnumMember]
-		Ace = 12
+		Ace = 12,
+		None = 13
 	}
 	
 	[DataContract]

@@ -37,7 +37,7 @@ namespace GinRummy {
         LaunchMode = Android.Content.PM.LaunchMode.SingleInstance,
         ScreenOrientation = Android.Content.PM.ScreenOrientation.Sensor,
         ConfigurationChanges = Android.Content.PM.ConfigChanges.Keyboard | Android.Content.PM.ConfigChanges.KeyboardHidden | Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize)]
-    public class MainActivity : AndroidGameActivity, TextView.IOnEditorActionListener, View.IOnClickListener {
+    public class MainActivity : AndroidGameActivity, TextView.IOnEditorActionListener, Android.Views.View.IOnClickListener {
         private RelativeLayout rootLayout;
         private GinRummyGame game;
         private ScrollView instructionsView;
@@ -62,7 +62,7 @@ namespace GinRummy {
             game = new GinRummyGame();
             // The game view goes in first, so the instructions and input dialog added later draw
             // above it.
-            rootLayout.AddView((View)game.Services.GetService(typeof(View)));
+            rootLayout.AddView((Android.Views.View)game.Services.GetService(typeof(Android.Views.View)));
             SetContentView(rootLayout);
             game.Run();
         }
@@ -188,7 +188,7 @@ namespace GinRummy {
         /// Adds a wrap-content layout only when the view has none, so views with their own layout,
         /// such as the images and title, keep it. Every view gets a 10-dp bottom gap.
         /// </summary>
-        public void AddView(LinearLayout linearLayout, View view) {
+        public void AddView(LinearLayout linearLayout, Android.Views.View view) {
             if (view.LayoutParameters == null) {
                 view.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
             }
@@ -263,7 +263,7 @@ namespace GinRummy {
         /// <summary>
         /// The only click listener here is the OK button, so it submits the text just as Done does.
         /// </summary>
-        public void OnClick(View v) {
+        public void OnClick(Android.Views.View v) {
             if (inputDialogAction != null)
                 inputDialogAction(editText.Text);
             HideInputDialog();

@@ -31,13 +31,13 @@ namespace GinRummy {
             public const int icon = 2130837504;
             
             // aapt resource value: 0x7f020001
-            public const int instructionimage1 = 2130837505;
+            public const int picture_cards = 2130837505;
             
             // aapt resource value: 0x7f020002
-            public const int instructionimage2 = 2130837506;
+            public const int picture_deck = 2130837506;
             
             // aapt resource value: 0x7f020003
-            public const int instructionimage3 = 2130837507;
+            public const int picture_meld = 2130837507;
 
             static Drawable() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();

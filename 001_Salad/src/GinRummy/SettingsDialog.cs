@@ -250,10 +250,10 @@ namespace GinRummy
             }
             else if (button >= EASY_BUTTON && button <= HARD_BUTTON)
             {
-                Difficulty = (DifficultyMode)((int)DifficultyMode.EASY + button - EASY_BUTTON);
+                Difficulty = (DifficultyMode)((int)DifficultyMode.Easy + button - EASY_BUTTON);
             }
             else if (button >= SCORE_100 && button <= SCORE_300)
-                ScoreMode = (ScoringMode)((int)ScoringMode.SCORE_100 + button - SCORE_100);
+                ScoreMode = (ScoringMode)((int)ScoringMode.OneHundred + button - SCORE_100);
             else if (button == HIGHLIGHT_TOGGLE)
             {
                 AppSettingsManager.AppSettings.HighlightPossibleMelds = !AppSettingsManager.AppSettings.HighlightPossibleMelds;
@@ -306,8 +306,8 @@ namespace GinRummy
             DrawSelector( "settingsdialog/backselector", BACK_BUTTON_0 + AppSettingsManager.AppSettings.BackgroundStyleIndex );
             
             // Inverse of the mapping in ButtonSelected, e.g. EASY+2 marks button 14.
-            DrawSelector( "settingsdialog/squareselector", EASY_BUTTON + (int)Difficulty - (int)DifficultyMode.EASY );
-            DrawSelector( "settingsdialog/squareselector", SCORE_100 + (int)ScoreMode - (int)ScoringMode.SCORE_100 );
+            DrawSelector( "settingsdialog/squareselector", EASY_BUTTON + (int)Difficulty - (int)DifficultyMode.Easy );
+            DrawSelector( "settingsdialog/squareselector", SCORE_100 + (int)ScoreMode - (int)ScoringMode.OneHundred );
 
             BMFont calibri64 = AssetHelper.GetBMFont( "fonts/calibri64" );
             batch.DrawWrappedString( calibri64, new WrappedTextCall[] 

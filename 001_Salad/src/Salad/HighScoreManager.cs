@@ -531,8 +531,8 @@ namespace Salad
             if (dict == null) {
                 return;
             }
-			if (dict.ContainsKey("localScoresCount")) {
-				int count = (int)dict["localScoresCount"];
+			if (dict.ContainsKey("localScoreCount")) {
+				int count = (int)dict["localScoreCount"];
 				localScores = new List<ScoreRecord> ();
 				for (int i = 0; i < count; ++i) {
 					localScores.Add ((ScoreRecord)dict["localScores" + i]);

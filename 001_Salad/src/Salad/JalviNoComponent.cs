@@ -71,7 +71,7 @@ namespace Salad
 		/// Registers a draw mode and sizes the per-button state lists to fit its buttons. Buttons
 		/// with the same GroupID are gathered so their captions can be drawn in one call.
 		/// </summary>
-		public void InitializeDrawMode( DrawMode drawMode, GameButton[] buttons )
+		public void InitializeDrawMode( DrawMode drawMode, params GameButton[] buttons )
 		{
 			if ( buttons == null )
 			{

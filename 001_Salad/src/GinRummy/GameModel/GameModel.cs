@@ -4,14 +4,9 @@ using GinRummy.GameModel;
 using Microsoft.Xna.Framework;
 using Salad;
 using System.Linq;
-using GinRummy.ComputerPlayer;
 
 namespace GinRummy.GameModel
 {
-    public enum DrawType { DrawFromDiscard, DrawFromDeck, Pass, Empty };
-
-    public enum ScoreType { Normal, Gin, BigGin, Undercut };
-    
     public class GameModel : JalviNoComponent, IAppSettings
     {
         public static Random Rand = new SaladRandom();

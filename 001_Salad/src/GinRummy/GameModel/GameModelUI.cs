@@ -1522,7 +1522,7 @@ namespace GinRummy.GameModel
                 // and score sit at mirrored offsets.
                 batch.Draw(AssetHelper.GetTexture("gamemodel/infoholder"), PLAYER_INFO_POS, null, Color.White, 0, Vector2.Zero, 1, SpriteEffects.FlipHorizontally, 1.0f);
                 batch.DrawWrappedString(String.Format("{0}", (int)(PlayerScoreEma + 0.5)), new Rectangle((int)(PLAYER_INFO_POS.X + 260), (int)(PLAYER_INFO_POS.Y + 39), 100, 56), FontMode.RightJustify, VerticalAlign.Center, SCORE_COLOR, true, AssetHelper.GetBMFont("fonts/calibri64"));
-                batch.Draw(AssetHelper.GetTexture("gamemodel/infoholder"), COMPUTER_INFO_POS);
+                batch.Draw(AssetHelper.GetTexture("gamemodel/infoholder"), COMPUTER_INFO_POS, Color.White);
                 batch.DrawWrappedString(String.Format("{0}", (int)(OpponentScoreEma + 0.5)), new Rectangle((int)(COMPUTER_INFO_POS.X + 35), (int)(COMPUTER_INFO_POS.Y + 39), 100, 56), FontMode.LeftJustify, VerticalAlign.Center, SCORE_COLOR, true, AssetHelper.GetBMFont("fonts/calibri64"));
 
                 DrawAllButtons();

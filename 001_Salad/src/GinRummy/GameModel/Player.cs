@@ -254,7 +254,7 @@ namespace GinRummy.GameModel
 			}
 		}
 
-		public void CalculateMelds(bool preventMeldSorting)
+		public void CalculateMelds(bool preventMeldSorting = false)
 		{
 			// The second OrderBy is stable, so cards end up grouped by suit and ordered by Rank
 			// inside each suit. The run scan below depends on that adjacency.
