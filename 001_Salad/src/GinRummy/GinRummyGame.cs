@@ -18,8 +18,39 @@ namespace GinRummy
     /// </summary>
     public class GinRummyGame : JalviNo
     {
-        public GinRummyGame() : base()
+        public GinRummyGame() : base("GinRummy", DisplayOrientation.LandscapeLeft | DisplayOrientation.LandscapeRight, Color.White, Color.Black)
         {
+            Current = this;
+
+            Assets = new List<Asset>();
+            Assets.Add(new Asset(LoadSettings, LoadType.PreLoad));
+            Assets.Add(new Asset("language/title", LoadType.PreLoad));
+            foreach (string name in new string[] {
+                "background", "yesbutton", "nobutton",
+                "fonts/calibri36", "fonts/calibri64", "fonts/calibri100", "fonts/calibribold40",
+                "mainmenu/startgame", "mainmenu/newgame", "mainmenu/continue", "mainmenu/statsbutton", "mainmenu/helpbutton",
+                "mainmenu/settingsbutton", "mainmenu/sounds", "mainmenu/soundsoff", "mainmenu/reviewgame", "mainmenu/statsdialog",
+                "mainmenu/resetstatsbutton", "mainmenu/confirmresetdialog", "mainmenu/confirmnewgame", "mainmenu/reviewdialog", "mainmenu/reviewbutton",
+                "gamemodel/knockbutton", "gamemodel/passbutton", "gamemodel/ginbutton", "gamemodel/bigginbutton", "gamemodel/homebutton",
+                "gamemodel/scorebutton", "gamemodel/namebutton", "gamemodel/infoholder", "gamemodel/infoglow", "gamemodel/scoreholder",
+                "gamemodel/deadwood", "gamemodel/knock", "gamemodel/humanknock", "gamemodel/gin", "gamemodel/humangin",
+                "gamemodel/undercut", "gamemodel/humanundercut", "gamemodel/pass",
+                "cards/smallglow", "cards/largeglow", "cards/highlighters", "cards/highlighttoppers", "cards/largehighlighters",
+                "scoredialog/dialog", "scoredialog/mainmenubutton", "scoredialog/continuebutton", "scoredialog/newgamebutton",
+                "scoredialog/vertbar", "scoredialog/sliderbutton", "scoredialog/horizbar", "scoredialog/bottomline",
+                "scoredialog/messageholder", "scoredialog/winner", "scoredialog/gin", "scoredialog/biggin", "scoredialog/undercut",
+                "sounds/button", "sounds/cardsit", "sounds/computerknock", "sounds/deal", "sounds/gin", "sounds/knock",
+                "sounds/lose", "sounds/pass", "sounds/scorecounter", "sounds/silence", "sounds/undercut", "sounds/win" })
+            {
+                Assets.Add(new Asset(name));
+            }
+            Assets.Add(new Asset(LoadCardAssets));
+            Assets.Add(new Asset(LoadSavedGame));
+            AssetHelper.Initialize(this, Assets);
+
+            AddLoadingScreenComponent(new LoadingScreen(this));
+            AddSaladComponent("mainMenu", new MainMenu(this));
+            AddSaladComponent("gameModel", new GameModel.GameModelUI(this));
         }
 
 
