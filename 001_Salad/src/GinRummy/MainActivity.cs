@@ -60,6 +60,7 @@ namespace GinRummy {
             rootLayout = new RelativeLayout(this);
 
             game = new GinRummyGame();
+            game.Services.AddService(typeof(Android.Views.View), new Android.Views.View(this));
             // The game view goes in first, so the instructions and input dialog added later draw
             // above it.
             rootLayout.AddView((Android.Views.View)game.Services.GetService(typeof(Android.Views.View)));
