@@ -1,0 +1,13 @@
+namespace Salad
+{
+	public class SaladRandom : System.Random
+	{
+		public SaladRandom()
+		{
+		}
+
+		public SaladRandom( int seed ) : base( seed )
+		{
+		}
+	}
+}
