@@ -24,9 +24,9 @@ namespace Android.Views
 
         public Context Context { get; }
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
-        // Android sizes a view when it lays it out for drawing; here it stays 0.
-        public int Width { get; }
-        public int Height { get; }
+        // The game's view fills the device's screen; here the screen is the display.
+        public int Width => Microsoft.Xna.Framework.Graphics.GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Width;
+        public int Height => Microsoft.Xna.Framework.Graphics.GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height;
         public int PaddingLeft { get; private set; }
         public int PaddingTop { get; private set; }
         public int PaddingRight { get; private set; }
