@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.App (activity, application, [Activity]) and MonoGame-Android's AndroidGameActivity and Game.Activity.
+// Stand-in for Mono.Android's Android.App (activity, application, service, alert dialog, [Activity], [Service], [IntentFilter]) and MonoGame-Android's AndroidGameActivity and Game.Activity.
 using System;
 using System.Reflection;
 using Android.App;
@@ -24,6 +24,17 @@ namespace Android.App
         public ConfigChanges ConfigurationChanges { get; set; }
     }
 
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ServiceAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class IntentFilterAttribute : Attribute
+    {
+        public IntentFilterAttribute(string[] actions) => Actions = actions;
+
+        public string[] Actions { get; }
+    }
+
     public enum Result { Canceled = 0, Ok = -1 }
 
     public class Application : Context
@@ -40,22 +51,43 @@ namespace Android.App
         }
     }
 
+    public abstract class Service : Context { }
+
     public class Activity : Context
     {
         public View ContentView { get; private set; }
+        // The intent that started the activity.
+        public Intent Intent { get; set; }
 
         public void SetContentView(View view) => ContentView = view;
 
         // The system's entries into the lifecycle (Android's hidden performCreate, ...).
         public void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
+        public void PerformResume() => OnResume();
         public void PerformPause() => OnPause();
         public void PerformStop() => OnStop();
         public void PerformDestroy() => OnDestroy();
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
+        protected virtual void OnResume() { }
         protected virtual void OnPause() { }
         protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
+    }
+
+    // Play services are always available here, so no dialog is ever shown.
+    public class AlertDialog
+    {
+        public class Builder
+        {
+            public Builder(Context context) { }
+
+            public Builder SetCancelable(bool cancelable) => this;
+            public Builder SetTitle(string title) => this;
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
+            public Builder SetView(View view) => this;
+            public AlertDialog Show() => new AlertDialog();
+        }
     }
 }
 

@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.Content: context, intent, package manager (from the app's manifest) and resources (through the app's R class).
+// Stand-in for Mono.Android's Android.Content: context, intent, broadcast receiver, package manager (from the app's manifest) and resources (through the app's R class).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,12 +19,23 @@ namespace Android.Content
         internal static PackageManager Package;
         internal static Resources AppResources;
         static readonly InputMethodManager inputMethods = new InputMethodManager();
+        static readonly Android.App.NotificationManager notifications = new Android.App.NotificationManager();
+        static readonly Android.App.AlarmManager alarms = new Android.App.AlarmManager();
+
+        public const string AlarmService = "alarm";
+        public const string NotificationService = "notification";
 
         public string PackageName => Package.Info.PackageName;
         public PackageManager PackageManager => Package;
         public Resources Resources => AppResources;
 
-        public Java.Lang.Object GetSystemService(string name) => name == "input_method" ? inputMethods : null;
+        public Java.Lang.Object GetSystemService(string name) => name switch
+        {
+            "input_method" => inputMethods,
+            NotificationService => notifications,
+            AlarmService => alarms,
+            _ => null
+        };
 
         public void StartActivity(Intent intent) => Console.WriteLine("StartActivity " + intent);
     }
@@ -32,18 +43,37 @@ namespace Android.Content
     [Flags]
     public enum ActivityFlags { NewTask = 0x10000000 }
 
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class BroadcastReceiverAttribute : Attribute { }
+
+    public abstract class BroadcastReceiver : Java.Lang.Object
+    {
+        public abstract void OnReceive(Context context, Intent intent);
+    }
+
+    public class DialogClickEventArgs : EventArgs { }
+
     public class Intent
     {
         public const string ActionView = "android.intent.action.VIEW";
+        public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
+
+        readonly Dictionary<string, string> extras = new Dictionary<string, string>();
 
         public Intent(string action) => Action = action;
 
+        // An explicit intent: to the app's own activity, service or receiver class.
+        public Intent(Context packageContext, Type type) => Component = type;
+
         public string Action { get; }
+        public Type Component { get; }
         public Android.Net.Uri Data { get; private set; }
         public ActivityFlags Flags { get; private set; }
 
         public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
+        public Intent PutExtra(string name, string value) { extras[name] = value; return this; }
+        public string GetStringExtra(string name) => extras.GetValueOrDefault(name);
 
         // As Android prints an intent: the parts that are set.
         public override string ToString()
@@ -52,6 +82,8 @@ namespace Android.Content
             if (Action != null) parts.Add("act=" + Action);
             if (Data != null) parts.Add("dat=" + Data);
             if (Flags != 0) parts.Add("flg=0x" + ((int)Flags).ToString("x"));
+            if (Component != null) parts.Add("cmp=" + Component.FullName);
+            if (extras.Count > 0) parts.Add("extras={" + string.Join(", ", extras.Select(e => e.Key + "=" + e.Value)) + "}");
             return "Intent { " + string.Join(" ", parts) + " }";
         }
     }

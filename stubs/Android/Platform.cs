@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's small namespaces (Android.Resource, OS, Runtime, Util, Net) and those the code names only in using lines.
+// Stand-in for Mono.Android's small namespaces (Android.Resource, OS, Runtime, Util with Log printing a line, Net) and those the code names only in using lines.
 using System;
 
 namespace Android
@@ -25,6 +25,8 @@ namespace Android.Runtime
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
     public sealed class GeneratedEnumAttribute : Attribute { }
 
+    public enum JniHandleOwnership { DoNotTransfer = 0 }
+
     public static class ResourceIdManager
     {
         // Android renumbers the ids of library resources into the app's; this app has no libraries.
@@ -35,6 +37,14 @@ namespace Android.Runtime
 namespace Android.Util
 {
     public enum ComplexUnitType { Pt = 3 }
+
+    // Logcat's brief format: level/tag: message.
+    public static class Log
+    {
+        public static void Verbose(string tag, string msg) => Console.WriteLine("V/" + tag + ": " + msg);
+        public static void Info(string tag, string msg) => Console.WriteLine("I/" + tag + ": " + msg);
+        public static void Error(string tag, string msg) => Console.WriteLine("E/" + tag + ": " + msg);
+    }
 
     public class DisplayMetrics
     {

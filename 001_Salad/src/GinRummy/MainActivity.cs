@@ -48,6 +48,8 @@ namespace GinRummy {
         private EditText editText;
 
         public static MainActivity Current { get; private set; }
+        // True while the game is in front (the reminder stays hidden then).
+        public bool Visible { get; private set; }
 
         /// <summary>
         /// Current gives other code access to this activity; it is set before the game starts
@@ -65,7 +67,21 @@ namespace GinRummy {
             // above it.
             rootLayout.AddView((Android.Views.View)game.Services.GetService(typeof(Android.Views.View)));
             SetContentView(rootLayout);
+            // A notification tap starts the game with its extras in the intent.
+            Salad.PushNotifications.PushNotificationController.Initialize(this, Intent);
+            // On DesktopGL Run() plays the whole game here, before OnResume.
+            Visible = true;
             game.Run();
+        }
+
+        protected override void OnResume() {
+            base.OnResume();
+            Visible = true;
+        }
+
+        protected override void OnPause() {
+            base.OnPause();
+            Visible = false;
         }
 
         /// <summary>

@@ -38,6 +38,9 @@ namespace GinRummy {
             
             // aapt resource value: 0x7f020003
             public const int picture_meld = 2130837507;
+            
+            // aapt resource value: 0x7f02001a
+            public const int notification_icon = 2130837530;
 
             static Drawable() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -51,6 +54,18 @@ namespace GinRummy {
             
             // aapt resource value: 0x7f030000
             public const int ApplicationName = 2130903040;
+            
+            // aapt resource value: 0x7f04001a
+            public const int reminder_title = 2130968602;
+            
+            // aapt resource value: 0x7f04001c
+            public const int reminder_message1 = 2130968604;
+            
+            // aapt resource value: 0x7f04001d
+            public const int reminder_message2 = 2130968605;
+            
+            // aapt resource value: 0x7f04001e
+            public const int reminder_message3 = 2130968606;
 
             static String() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
