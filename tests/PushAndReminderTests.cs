@@ -65,7 +65,15 @@ namespace GinRummy.Tests
 			Assert.InRange(alarm.TriggerAtMillis - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), 86_390_000, 86_400_000);
 
 			int before = notifications.Posted.Count, pending = alarms.Pending.Count;
-			alarm.Operation.Send();
+			App.Run(() => App.Activity.PerformPause());
+			try
+			{
+				alarm.Operation.Send();
+			}
+			finally
+			{
+				App.Run(() => App.Activity.PerformResume());
+			}
 
 			var posted = Assert.Single(notifications.Posted.Skip(before));
 			Assert.Equal(context.Resources.GetString(2130968602), posted.Title);
@@ -77,19 +85,9 @@ namespace GinRummy.Tests
 		[Fact]
 		public void ReminderWhileTheGameIsInFrontShowsNothing()
 		{
-			// The game in front without running it (OnCreate would run it until its window closes).
-			var activity = new MainActivity();
-			typeof(MainActivity).GetProperty(nameof(MainActivity.Current)).SetValue(null, activity);
-			activity.PerformResume();
+			_ = App.Game;
 			int before = notifications.Posted.Count;
-			try
-			{
-				new GinRummyLocalReminderReceiver().OnReceive(context, new Intent(context, typeof(GinRummyLocalReminderReceiver)));
-			}
-			finally
-			{
-				typeof(MainActivity).GetProperty(nameof(MainActivity.Current)).SetValue(null, null);
-			}
+			new GinRummyLocalReminderReceiver().OnReceive(context, new Intent(context, typeof(GinRummyLocalReminderReceiver)));
 
 			Assert.Equal(before, notifications.Posted.Count);
 		}
