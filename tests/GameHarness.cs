@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using Android.App;
 using Microsoft.Xna.Framework;
@@ -21,9 +22,14 @@ namespace GinRummy.Tests
 
 		public static GinRummyGame Game => launched.Value;
 
+		/// <summary>
+		/// Settings are saved under a folder of the test run's own.
+		/// </summary>
+		[ModuleInitializer]
+		internal static void UseOwnDataFolder() => Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName);
+
 		static GinRummyGame Launch()
 		{
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName);
 			Application.Start(typeof(MainActivity).Assembly);
 			Activity = new MainActivity();
 			new Thread(() => Activity.PerformCreate(null)) { IsBackground = true }.Start();
