@@ -331,6 +331,7 @@ namespace GinRummy.GameModel
                     tr = cur;
                 }
             }
+            CalculateMelds();
             card = tr;
 
             // now that we have the lowest valued one... under easy mode have a chance to discard the highest value thing
@@ -362,7 +363,7 @@ namespace GinRummy.GameModel
             }
 
             knock = false;
-            // Uses the deadwood calculated for the hand before the trial loop; knocking is allowed
+            // Uses the deadwood of the hand itself, melded again after the trial loop; knocking is allowed
             // when what remains after the discard is 10 or less.
             if (card != null && (CurrentDeadWoodScore - card.GetRummyCardValue()) <= 10)
             {
