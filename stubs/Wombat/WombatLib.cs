@@ -1,4 +1,5 @@
-// Stand-in for the maker's SDK (WombatLib): push token and click reports go to the log, store links through StartActivity.
+// Stand-in for the maker's SDK (WombatLib): push token and click reports go to the log, store links through StartActivity, popup settings.
+using System.Globalization;
 using Android.App;
 using Android.Content;
 using Android.Util;
@@ -7,6 +8,11 @@ namespace Wombat
 {
     public static class WombatLib
     {
+        // Popup checks run; the popup library has no ad inventory to answer them with.
+        public static bool LoadPopupAds => true;
+
+        public static string GetLanguageCode() => CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+
         public static string GetLogTagPushNotifications() => "WombatPush";
 
         public static void LogPlatform(string message) => Log.Info("Wombat", message);
