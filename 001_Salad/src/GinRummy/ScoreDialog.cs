@@ -542,7 +542,7 @@ namespace GinRummy
 				}
 				messagePos += (messagePhase * new Vector2(0, -50));
 				batch.Draw(AssetHelper.GetTexture("scoredialog/messageholder"), messagePos, Color.White);
-				batch.DrawWrappedString(string.Format(game.GetResourceString("ScoreDialog/GameBonusFormat"), Model.State.HumanPlayer.GameBonus),
+				batch.DrawWrappedString(string.Format(game.GetResourceString("ScoreDialog/GameBonusFormat"), Math.Max(Model.State.HumanPlayer.GameBonus, Model.State.OpponentPlayer.GameBonus)),
 					new Rectangle((int)messagePos.X + 5, (int)messagePos.Y, 300, 54), FontMode.Center, VerticalAlign.Center,
 					Color.White, true, AssetHelper.GetBMFont("fonts/calibri64"));
 			}

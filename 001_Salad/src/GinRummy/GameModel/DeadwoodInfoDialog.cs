@@ -21,11 +21,11 @@ namespace GinRummy.GameModel
 		}
 			
 		/// <summary>
-		/// A round counts as a tie when the draw pile has 2 or fewer cards left.
+		/// A round counts as a tie when the draw pile has 2 or fewer cards left and nobody knocked.
 		/// </summary>
 		public bool WasTie { 
 			get {
-				return Model.State.DrawPile.Count <= 2;
+				return Model.State.DrawPile.Count <= 2 && !Model.State.HumanPlayer.Knocked && !Model.State.OpponentPlayer.Knocked;
 			}
 		}
 
@@ -85,6 +85,8 @@ namespace GinRummy.GameModel
 					DrawMode.Buttons [0].Center = new Vector2 (800, 580);
 					DrawMode.Buttons [1].Center = new Vector2 (810, 710);
 				} else {
+					DrawMode.Buttons [0].Center = new Vector2 (800, 732);
+					DrawMode.Buttons [1].Center = new Vector2 (810, 862);
 					string name = AppSettingsManager.SaladSettings.PlayerName;
 					// WinningIndex 0 is the human player; any other value names the computer.
 					if (Info.WinningIndex != 0) {

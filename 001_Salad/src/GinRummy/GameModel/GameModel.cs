@@ -759,9 +759,9 @@ namespace GinRummy.GameModel
             foreach (Player player in State.Players)
             {
                 bool b = player is AIPlayer;
-                // This relies on the order of the GameState enum. From Draw onward, every player's
-                // melds are computed with false, including the AI's.
-                if (State.GameState >= GameState.Draw)
+                // This relies on the order of the GameState enum. From Knocked onward, every
+                // player's melds are computed with false, including the AI's.
+                if (State.GameState >= GameState.Knocked)
                     b = false;
                 player.CalculateMelds(b);
             }

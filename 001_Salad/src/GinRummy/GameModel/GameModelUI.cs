@@ -1539,7 +1539,7 @@ namespace GinRummy.GameModel
                     batch.Draw(AssetHelper.GetTexture("gamemodel/infoglow"), COMPUTER_INFO_POS, Color.White);
                 }
 
-                if (State.GameState == GameState.RoundComplete)
+                if (State.GameState == GameState.RoundComplete && (State.HumanPlayer.Knocked || State.OpponentPlayer.Knocked))
                 {
                     // The bonus text floats away from a plate, with the offset computed from
                     // StateTime minus 500 ms. Before 500 ms the factor is negative, so the text is
@@ -1551,8 +1551,8 @@ namespace GinRummy.GameModel
                     int num = 0;
                     Vector2 pos = COMPUTER_INFO_POS;
                     // A bonus is labelled only when the other player has lower deadwood and had
-                    // gin: 25 with 10 cards, 31 otherwise. In every other case the 25 undercut
-                    // bonus is placed at the current player's plate.
+                    // gin: 25 with 10 cards, 31 otherwise. In every other knocked round the 25
+                    // undercut bonus is placed at the current player's plate.
                     if (otherPlayer.CurrentDeadWoodScore < currentPlayer.CurrentDeadWoodScore)
                     {
                         if (otherPlayer.HadGin)
