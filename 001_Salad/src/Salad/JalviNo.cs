@@ -55,6 +55,9 @@ namespace Salad
 			graphics = new GraphicsDeviceManager (this);
 			graphics.SupportedOrientations = supportedOrientations;
 			graphics.IsFullScreen = true;
+			// Full screen at the screen's own size, as on a device: switching the display to the landscape
+			// back buffer forced in Initialize fails where the screen has no such mode (a narrow one).
+			graphics.HardwareModeSwitch = false;
 			IsMouseVisible = true;
 			Content.RootDirectory = "Content";
 			this.IsFixedTimeStep = fixedTimeStep;
