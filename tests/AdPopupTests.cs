@@ -25,7 +25,7 @@ namespace GinRummy.Tests
 				Assert.Equal(Color.Magenta, PixelAt(dialog, 467, 459));
 			});
 
-			var log = Output(() => App.Run(() => dialog.ButtonSelected(Yes)));
+			var log = App.Output(() => App.Run(() => dialog.ButtonSelected(Yes)));
 
 			Assert.Contains("I/SaladAnalytics: Popups Click com.example.cards 7", log);
 			Assert.Contains("StartActivity Intent { act=android.intent.action.VIEW dat=market://details?id=com.example.cards", log);
@@ -39,7 +39,7 @@ namespace GinRummy.Tests
 		{
 			var dialog = ShowPopup();
 
-			var log = Output(() => App.Run(() => dialog.ButtonSelected(button)));
+			var log = App.Output(() => App.Run(() => dialog.ButtonSelected(button)));
 
 			Assert.DoesNotContain("Popups Click", log);
 			Assert.DoesNotContain("StartActivity", log);
@@ -117,22 +117,6 @@ namespace GinRummy.Tests
 			var pixel = new Color[1];
 			target.GetData(0, new Rectangle(x, y, 1, 1), pixel, 0, 1);
 			return pixel[0];
-		}
-
-		static string Output(Action action)
-		{
-			var output = new StringWriter();
-			var console = Console.Out;
-			Console.SetOut(output);
-			try
-			{
-				action();
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			return output.ToString();
 		}
 	}
 }

@@ -83,6 +83,25 @@ namespace GinRummy.Tests
 			return false;
 		}
 
+		/// <summary>
+		/// What the action prints (the stand-ins print what Android would show or log).
+		/// </summary>
+		public static string Output(Action action)
+		{
+			var output = new StringWriter();
+			var console = Console.Out;
+			Console.SetOut(output);
+			try
+			{
+				action();
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			return output.ToString();
+		}
+
 		class Driver : GameComponent
 		{
 			public Driver(Game game) : base(game) { }

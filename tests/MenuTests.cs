@@ -193,7 +193,7 @@ namespace GinRummy.Tests
 				Assert.Same(Menu.reviewDialog, dialog);
 				App.Run(() => dialog.ButtonSelected(ReviewDialog.CLOSE_BUTTON));
 				Assert.Null(App.Run(() => Menu.ActiveChild));
-				string printed = Output(() => App.Run(() => { Menu.ButtonSelected(ReviewButton); dialog.ButtonSelected(ReviewDialog.OKAY_BUTTON); }));
+				string printed = App.Output(() => App.Run(() => { Menu.ButtonSelected(ReviewButton); dialog.ButtonSelected(ReviewDialog.OKAY_BUTTON); }));
 				Assert.Contains("StartActivity Intent { act=android.intent.action.VIEW dat=market://details?id=com.northwindcardworks.ginrummy flg=0x10000000 }", printed);
 				Assert.Null(App.Run(() => Menu.ActiveChild));
 
@@ -325,21 +325,5 @@ namespace GinRummy.Tests
 			(Graphics.IsFullScreen, Graphics.PreferredBackBufferWidth, Graphics.PreferredBackBufferHeight) = (true, screen.Width, screen.Height);
 			Graphics.ApplyChanges();
 		});
-
-		static string Output(Action action)
-		{
-			var output = new StringWriter();
-			var console = Console.Out;
-			Console.SetOut(output);
-			try
-			{
-				action();
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			return output.ToString();
-		}
 	}
 }

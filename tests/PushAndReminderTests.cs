@@ -43,7 +43,7 @@ namespace GinRummy.Tests
 		public void DataMessageWithoutTitlePostsNothingAndLogsTheError()
 		{
 			int before = notifications.Posted.Count;
-			var log = Output(() => new SaladFirebaseMessageReciever().OnMessageReceived(new RemoteMessage(new Dictionary<string, string> { ["rsgBody"] = "Hello" })));
+			var log = App.Output(() => new SaladFirebaseMessageReciever().OnMessageReceived(new RemoteMessage(new Dictionary<string, string> { ["rsgBody"] = "Hello" })));
 
 			Assert.Equal(before, notifications.Posted.Count);
 			Assert.Contains("E/RSGFirebaseMessageReciever", log);
@@ -52,7 +52,7 @@ namespace GinRummy.Tests
 		[Fact]
 		public void TokenRefreshHandsTheNewTokenToTheSdk()
 		{
-			var log = Output(() => new SaladFirebaseIIDService().OnTokenRefresh());
+			var log = App.Output(() => new SaladFirebaseIIDService().OnTokenRefresh());
 
 			Assert.Contains("Push token registered: " + FirebaseInstanceId.Instance.Token, log);
 		}
@@ -90,22 +90,6 @@ namespace GinRummy.Tests
 			new GinRummyLocalReminderReceiver().OnReceive(context, new Intent(context, typeof(GinRummyLocalReminderReceiver)));
 
 			Assert.Equal(before, notifications.Posted.Count);
-		}
-
-		static string Output(Action action)
-		{
-			var output = new StringWriter();
-			var console = Console.Out;
-			Console.SetOut(output);
-			try
-			{
-				action();
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			return output.ToString();
 		}
 	}
 }
