@@ -126,8 +126,10 @@ namespace GinRummy.Tests
 			App.Run(() =>
 			{
 				Screen.DoNext(DrawType.Empty, C("KD"), true);
-				typeof(Game).GetMethod("OnDeactivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(App.Game, new object[] { App.Game, EventArgs.Empty });
+				App.Activity.PerformPause();
 			});
+			Assert.True(App.WaitUntil(() => AppSettingsManager.AppSettings.StartOnGameScreen));
+			App.Run(() => App.Activity.PerformResume());
 			Show("mainMenu");
 			App.Run(() => Screen.State = new FullState());
 

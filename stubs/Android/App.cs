@@ -1,12 +1,14 @@
 // Stand-in for Mono.Android's Android.App (activity, application, service, alert dialog, [Activity], [Service], [IntentFilter]) and MonoGame-Android's AndroidGameActivity and Game.Activity.
 using System;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.Content.Res;
 using Android.OS;
 using Android.Views;
+using Microsoft.Xna.Framework.Input;
 
 namespace Android.App
 {
@@ -59,7 +61,11 @@ namespace Android.App
         // The intent that started the activity.
         public Intent Intent { get; set; }
 
-        public void SetContentView(View view) => ContentView = view;
+        public void SetContentView(View view)
+        {
+            ContentView = view;
+            view.SetShown(true, false);
+        }
 
         // The system's entries into the lifecycle (Android's hidden performCreate, ...).
         public void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
@@ -99,6 +105,47 @@ namespace Microsoft.Xna.Framework
         {
             base.OnCreate(savedInstanceState);
             GameActivity.Current = this;
+        }
+
+        // MonoGame-Android deactivates the game when its activity pauses and activates it when it
+        // resumes (Game.OnDeactivated, OnActivated). DesktopGL takes both from its window's focus,
+        // so they reach the game as the window's focus events, on the game's thread.
+        protected override void OnPause()
+        {
+            base.OnPause();
+            WindowFocus.Push(WindowFocus.Lost);
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            WindowFocus.Push(WindowFocus.Gained);
+        }
+    }
+
+    // The SDL library that DesktopGL runs on.
+    static class WindowFocus
+    {
+        public const byte Gained = 12, Lost = 13;
+
+        // An SDL_WindowEvent in the 56 bytes of an SDL_Event.
+        [StructLayout(LayoutKind.Sequential, Size = 56)]
+        struct WindowEvent
+        {
+            public uint Type, Timestamp, WindowId;
+            public byte Event;
+        }
+
+        [DllImport("libSDL2-2.0.so.0")]
+        static extern uint SDL_GetWindowID(nint window);
+
+        [DllImport("libSDL2-2.0.so.0")]
+        static extern int SDL_PushEvent(ref WindowEvent e);
+
+        public static void Push(byte focus)
+        {
+            var e = new WindowEvent { Type = 0x200, WindowId = SDL_GetWindowID(Mouse.WindowHandle), Event = focus };
+            SDL_PushEvent(ref e);
         }
     }
 

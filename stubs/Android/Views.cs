@@ -1,6 +1,8 @@
-// Stand-in for Mono.Android's Android.Views: views and view groups kept in memory (nothing is drawn), and the input method manager.
+// Stand-in for Mono.Android's Android.Views: views and view groups kept in memory (nothing is drawn; the console shows what joins and leaves the screen), and the input method manager (the console is the soft keyboard).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
 using Android.Content;
 using Android.Graphics.Drawables;
 
@@ -34,6 +36,29 @@ namespace Android.Views
         public Drawable Background { get; private set; }
         public bool FocusableInTouchMode { get; set; }
         public bool IsFocused { get; private set; }
+        internal ViewGroup Parent { get; set; }
+        // True while the view is in its activity's content view, that is, on the screen.
+        internal bool Shown { get; private set; }
+        internal virtual IEnumerable<View> Children => Enumerable.Empty<View>();
+
+        // Joins or leaves the screen with its children; a view that joins is shown on the console,
+        // one line each, indented by its depth under the content view.
+        internal void SetShown(bool shown, bool print)
+        {
+            Shown = shown;
+            if (print)
+            {
+                int depth = 0;
+                for (var p = Parent; p?.Parent != null; p = p.Parent)
+                    depth++;
+                Console.WriteLine(new string(' ', 2 * depth) + "View shown: " + this);
+            }
+            foreach (var child in Children)
+                child.SetShown(shown, print);
+        }
+
+        // What the screen would show of the view.
+        public override string ToString() => GetType().Name;
 
         public void SetPadding(int left, int top, int right, int bottom)
         {
@@ -100,15 +125,30 @@ namespace Android.Views
 
         public View GetChildAt(int index) => children[index];
 
-        public void AddView(View child) => children.Add(child);
+        internal override IEnumerable<View> Children => children;
+
+        public void AddView(View child)
+        {
+            children.Add(child);
+            child.Parent = this;
+            if (Shown)
+                child.SetShown(true, true);
+        }
 
         public void AddView(View child, LayoutParams @params)
         {
             child.LayoutParameters = @params;
-            children.Add(child);
+            AddView(child);
         }
 
-        public void RemoveView(View view) => children.Remove(view);
+        public void RemoveView(View view)
+        {
+            if (children.Remove(view) && view.Shown)
+            {
+                Console.WriteLine("View removed: " + view);
+                view.SetShown(false, false);
+            }
+        }
     }
 }
 
@@ -121,7 +161,38 @@ namespace Android.Views.InputMethods
 
     public class InputMethodManager : Java.Lang.Object
     {
-        // Android serves only the focused view; there is no soft keyboard to show here.
-        public bool ShowSoftInput(View view, ShowFlags flags) => view.IsFocused;
+        // The field that the next line typed goes to.
+        Android.Widget.TextView field;
+        Thread keyboard;
+
+        // Android serves only the focused view. The soft keyboard is the console: the next line
+        // typed goes into the field, then its Done action, as a device's keyboard delivers them.
+        public bool ShowSoftInput(View view, ShowFlags flags)
+        {
+            if (!view.IsFocused)
+                return false;
+            field = view as Android.Widget.TextView;
+            if (keyboard == null)
+            {
+                keyboard = new Thread(Type) { IsBackground = true };
+                keyboard.Start();
+            }
+            return true;
+        }
+
+        // Reads lines until standard input closes; a line typed while no field on the screen has
+        // the keyboard goes nowhere.
+        void Type()
+        {
+            string line;
+            while ((line = Console.In.ReadLine()) != null)
+            {
+                var typedInto = Interlocked.Exchange(ref field, null);
+                if (typedInto == null || !typedInto.Shown)
+                    continue;
+                typedInto.Text = line;
+                typedInto.OnEditorAction(ImeAction.Done);
+            }
+        }
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for Mono.Android's Android.Widget: text, edit, button, image and layout views kept in memory (nothing is drawn).
+using System.IO;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics.Drawables;
@@ -44,11 +45,15 @@ namespace Android.Widget
 
         // What the input method's action key (Done, ...) calls.
         public void OnEditorAction(ImeAction actionCode) => onEditorActionListener?.OnEditorAction(this, actionCode, null);
+
+        public override string ToString() => GetType().Name + " \"" + Text + "\"";
     }
 
     public class EditText : TextView
     {
         public EditText(Context context) : base(context) { }
+
+        public override string ToString() => "EditText (input field)";
     }
 
     public class Button : TextView
@@ -63,6 +68,9 @@ namespace Android.Widget
         public Drawable Drawable { get; private set; }
 
         public void SetImageDrawable(Drawable drawable) => Drawable = drawable;
+
+        // By the drawable's resource name.
+        public override string ToString() => "ImageView " + Path.GetFileNameWithoutExtension(((BitmapDrawable)Drawable).FilePath);
     }
 
     public class ScrollView : ViewGroup

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using Android.App;
 using Android.Content;
 using Firebase.Iid;
@@ -18,15 +19,15 @@ switch (args.Length > 0 ? args[0] : "launch")
 {
     case "launch":
         // The launcher starts the activity marked MainLauncher (a notification tap starts it with
-        // extras). On DesktopGL game.Run() blocks in OnCreate until the window closes; then the
-        // activity goes away.
+        // extras). On DesktopGL game.Run() blocks in OnCreate until the window closes, which pauses
+        // the activity; then the activity goes away.
         var type = app.GetTypes().Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
         var activity = (Activity)Activator.CreateInstance(type);
         activity.Intent = new Intent(context, type);
         foreach (var (key, value) in pairs)
             activity.Intent.PutExtra(key, value);
+        Leaving.Pauses(activity);
         activity.PerformCreate(null);
-        activity.PerformPause();
         activity.PerformStop();
         activity.PerformDestroy();
         break;
@@ -52,3 +53,32 @@ switch (args.Length > 0 ? args[0] : "launch")
 // The app's handlers of the given kind whose intent filter names the action, as its manifest registers them.
 IEnumerable<Type> Handlers<TKind>(string action) where TKind : Attribute =>
     app.GetTypes().Where(t => t.IsDefined(typeof(TKind)) && t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(action)));
+
+// Closing the window is the user leaving the app: Android pauses the activity at once,
+// while the game still runs. SDL hands each event it queues to this watch, on the game's thread.
+static class Leaving
+{
+    delegate int EventWatch(nint userdata, nint sdlEvent);
+
+    [DllImport("libSDL2-2.0.so.0")]
+    static extern void SDL_AddEventWatch(EventWatch watch, nint userdata);
+
+    static EventWatch watch;
+
+    public static void Pauses(Activity activity)
+    {
+        watch = (_, e) =>
+        {
+            // SDL_QUIT, or SDL_WINDOWEVENT_CLOSE.
+            int type = Marshal.ReadInt32(e);
+            if (activity != null && (type == 0x100 || type == 0x200 && Marshal.ReadByte(e, 12) == 14))
+            {
+                var leaving = activity;
+                activity = null;
+                leaving.PerformPause();
+            }
+            return 0;
+        };
+        SDL_AddEventWatch(watch, 0);
+    }
+}
