@@ -12,7 +12,7 @@ namespace GinRummy.Tests
 {
 	public class AdPopupTests : IDisposable
 	{
-		const int Yes = 1, No = 2, Close = 0, Left = 0, Right = 1, CloseCrossPromo = 2;
+		const int Yes = 1, No = 2, Close = 0, Left = 0, Right = 1, CloseCrossPromo = 2, AdButton = 3;
 
 		[Fact]
 		public void PopupShowsTitleSubtitleAndImageAndYesRecordsTheClickAndOpensThePromotedPage()
@@ -47,9 +47,9 @@ namespace GinRummy.Tests
 		}
 
 		[Fact]
-		public void CrossPromotionPagesThroughThePromotionsWithTheArrowsAndClosesWithBack()
+		public void CrossPromotionPagesThroughThePromotionsWithTheArrowsOpensTheSelectedOneWithTheAdButtonAndClosesWithBack()
 		{
-			WombatPopupLib.CrossPromos.AddRange(App.Run(() => new[] { Color.Red, Color.Green, Color.Blue }.Select((c, i) => new PopupResult { id = i, imageBytes = Png(c) }).ToArray()));
+			WombatPopupLib.CrossPromos.AddRange(App.Run(() => new[] { Color.Red, Color.Green, Color.Blue }.Select((c, i) => new PopupResult { id = i, marketId = "com.example.promo" + i, imageBytes = Png(c) }).ToArray()));
 			var dialog = App.Run(() =>
 			{
 				var d = new AdCrossPromoDialogUI(App.Game);
@@ -63,6 +63,9 @@ namespace GinRummy.Tests
 			Assert.Equal(0, Selected());
 			App.Run(() => dialog.ButtonSelected(Right));
 			Assert.Equal(1, Selected());
+			var log = App.Output(() => App.Run(() => dialog.ButtonSelected(AdButton)));
+			Assert.Contains("I/SaladAnalytics: Popups Click com.example.promo1 1", log);
+			Assert.Contains("StartActivity Intent { act=android.intent.action.VIEW dat=market://details?id=com.example.promo1", log);
 			App.Run(() => dialog.ButtonSelected(Left));
 			App.Run(() => dialog.ButtonSelected(Left));
 			Assert.Equal(2, Selected());

@@ -11,7 +11,8 @@ namespace WombatUIHelpers
     /// <summary>
     /// Lists the SDK's cross promotions one image at a time, in a landscape and a portrait layout:
     /// the arrows page through them, the subclass marks the selected one, close or Back dismisses.
-    /// Buttons of each layout: left arrow, right arrow, close.
+    /// Buttons of each layout: left arrow, right arrow, close, and the ad button that opens the
+    /// selected promotion.
     /// </summary>
     public class AdCrossPromoDialogBase : JalviNoComponent
     {
@@ -24,8 +25,8 @@ namespace WombatUIHelpers
         }
 
         private const int LEFT_BUTTON = 0;
-        private const int RIGHT_BUTTON = 1;
         private const int CLOSE_BUTTON = 2;
+        private const int AD_BUTTON = 3;
 
         // Sized so the dialog, scaled, fills the layout around its centre.
         private readonly DrawMode _landscapeDraw = new DrawMode(1050, 976);
@@ -42,20 +43,29 @@ namespace WombatUIHelpers
         private readonly string _loadingText;
         private readonly Color _loadingTextColor;
         private readonly int _loadingTextOffsetY;
+        private readonly float _adButtonPulse;
+        private readonly bool _adButtonShown;
+        private readonly float _adButtonRotationLandscape;
+        private readonly float _adButtonRotationPortrait;
+        private readonly string _homepageText;
+        private readonly Color _homepageTextColor;
+        private readonly int _homepageTextOffsetY;
+        private readonly Color _adButtonTint;
 
         protected ImageMode _imageMode;
         protected Vector2 _dialogBackgroundTexturePosition;
         protected string _dialogBackgroundTextureCurrent;
         protected float _crossPromoImageWidthInPixels;
         private Vector2 _imageOffsetCurrent;
+        private float _adButtonRotationCurrent;
 
+        private PopupResult[] _promos = new PopupResult[0];
         private Texture2D[] _images = new Texture2D[0];
         private int _selectedIndex;
 
         /// <summary>
-        /// The subclass draws the backdrop (at its own scale); the ad button and homepage parameters
-        /// (adButtonTexture to adButtonTint, except font) belong to a homepage link that this
-        /// version does not show.
+        /// The subclass draws the backdrop (at its own scale). The ad button's position, like the
+        /// other buttons', is in the layout's units; its rotation is in degrees.
         /// </summary>
         public AdCrossPromoDialogBase(JalviNo game,
             GameButton leftButtonLandscape, GameButton rightButtonLandscape, GameButton closeButtonLandscape,
@@ -70,8 +80,10 @@ namespace WombatUIHelpers
             string homepageText, Color homepageTextColor, int homepageTextOffsetY, Color adButtonTint,
             string loadingText, Color loadingTextColor, int loadingTextOffsetY) : base(game)
         {
-            _landscapeButtons = new[] { leftButtonLandscape, rightButtonLandscape, closeButtonLandscape };
-            _portraitButtons = new[] { leftButtonPortrait, rightButtonPortrait, closeButtonPortrait };
+            _landscapeButtons = new[] { leftButtonLandscape, rightButtonLandscape, closeButtonLandscape,
+                new GameButton(adButtonPositionLandscape, adButtonTexture, null, null, null, false, "sounds/button", adButtonScale) };
+            _portraitButtons = new[] { leftButtonPortrait, rightButtonPortrait, closeButtonPortrait,
+                new GameButton(adButtonPositionPortrait, adButtonTexture, null, null, null, false, "sounds/button", adButtonScale) };
             _imageOffsetLandscape = imageOffsetLandscape;
             _imageOffsetPortrait = imageOffsetPortrait;
             _imageWidthLandscape = imageWidthLandscape;
@@ -82,6 +94,14 @@ namespace WombatUIHelpers
             _loadingText = loadingText;
             _loadingTextColor = loadingTextColor;
             _loadingTextOffsetY = loadingTextOffsetY;
+            _adButtonPulse = adButtonPulse;
+            _adButtonShown = adButtonShown;
+            _adButtonRotationLandscape = adButtonRotationLandscape;
+            _adButtonRotationPortrait = adButtonRotationPortrait;
+            _homepageText = homepageText;
+            _homepageTextColor = homepageTextColor;
+            _homepageTextOffsetY = homepageTextOffsetY;
+            _adButtonTint = adButtonTint;
         }
 
         public override sealed void Initialize()
@@ -119,6 +139,7 @@ namespace WombatUIHelpers
             _dialogBackgroundTextureCurrent = landscape ? _dialogBackgroundTextureLandscape : _dialogBackgroundTexturePortrait;
             _crossPromoImageWidthInPixels = landscape ? _imageWidthLandscape : _imageWidthPortrait;
             _imageOffsetCurrent = landscape ? _imageOffsetLandscape : _imageOffsetPortrait;
+            _adButtonRotationCurrent = landscape ? _adButtonRotationLandscape : _adButtonRotationPortrait;
         }
 
         /// <summary>
@@ -129,7 +150,8 @@ namespace WombatUIHelpers
             base.OnVisibleChanged(sender, args);
             if (Visible)
             {
-                _images = WombatPopupLib.CrossPromos.Select(promo => Texture2D.FromStream(game.GraphicsDevice, new MemoryStream(promo.imageBytes))).ToArray();
+                _promos = WombatPopupLib.CrossPromos.ToArray();
+                _images = _promos.Select(promo => Texture2D.FromStream(game.GraphicsDevice, new MemoryStream(promo.imageBytes))).ToArray();
                 _selectedIndex = 0;
             }
         }
@@ -145,11 +167,30 @@ namespace WombatUIHelpers
             {
                 ChildPopOut();
             }
+            else if (button == AD_BUTTON)
+            {
+                PopupResult promo = _promos[_selectedIndex];
+                SaladAnalytics.Instance.Popups.Click(promo.marketId, String.Concat(promo.id));
+                WombatPopupLib.DoPopupClick(promo);
+            }
             else if (_images.Length > 0)
             {
                 // The arrows wrap around at either end.
                 _selectedIndex = (_selectedIndex + (button == LEFT_BUTTON ? _images.Length - 1 : 1)) % _images.Length;
             }
+        }
+
+        /// <summary>
+        /// The ad button takes taps while it is shown on a promotion; Draw draws it, turned and
+        /// pulsing.
+        /// </summary>
+        protected override GameButtonState GetButtonState(int button)
+        {
+            if (button == AD_BUTTON)
+            {
+                return _adButtonShown && _images.Length > 0 ? GameButtonState.ClickableInvisible : GameButtonState.NonClickableInvisible;
+            }
+            return GameButtonState.ClickableNormal;
         }
 
         public override void Update(GameTime gameTime)
@@ -175,7 +216,29 @@ namespace WombatUIHelpers
                 batch.DrawWrappedString(_loadingText, DrawHelper.CenterRect(_dialogBackgroundTexturePosition.X, _dialogBackgroundTexturePosition.Y + _loadingTextOffsetY, _crossPromoImageWidthInPixels, 100),
                     FontMode.Center, VerticalAlign.Center, _loadingTextColor, false, AssetHelper.GetBMFont(FontHelper.SelectFont(_font)));
             }
+            else if (_adButtonShown)
+            {
+                DrawAdButton(gameTime);
+            }
             DrawAllButtons();
+        }
+
+        /// <summary>
+        /// Draws the button and its text in the button's own frame: centred on it, turned by the
+        /// layout's rotation, at its scale plus a pulse of one beat a second.
+        /// </summary>
+        private void DrawAdButton(GameTime gameTime)
+        {
+            GameButton button = DrawMode.Buttons[AD_BUTTON];
+            Texture2D tex = AssetHelper.GetTexture(button.ButtonTex);
+            float scale = button.Scale + _adButtonPulse * (float)Math.Sin(gameTime.TotalGameTime.TotalSeconds * MathHelper.TwoPi);
+            batch.SaveContext();
+            batch.MatrixContext(Matrix.CreateScale(scale) * Matrix.CreateRotationZ(MathHelper.ToRadians(_adButtonRotationCurrent))
+                * Matrix.CreateTranslation(button.Center.X, button.Center.Y, 0) * DrawMode.Transform * DrawMode.TransitionTransform);
+            batch.Draw(tex, Vector2.Zero, null, _adButtonTint, 0.0f, GetOrigin(tex), 1.0f, SpriteEffects.None, 0.0f);
+            batch.DrawWrappedString(_homepageText, DrawHelper.CenterRect(new Vector2(0, _homepageTextOffsetY), tex),
+                FontMode.Center, VerticalAlign.Center, _homepageTextColor, false, AssetHelper.GetBMFont(FontHelper.SelectFont(_font)));
+            batch.RestoreContext();
         }
 
         public static Vector2 GetOrigin(Texture2D tex)
