@@ -59,7 +59,6 @@ namespace WombatUIHelpers
         private Vector2 _imageOffsetCurrent;
         private float _adButtonRotationCurrent;
 
-        private PopupResult[] _promos = new PopupResult[0];
         private Texture2D[] _images = new Texture2D[0];
         private int _selectedIndex;
 
@@ -81,9 +80,9 @@ namespace WombatUIHelpers
             string loadingText, Color loadingTextColor, int loadingTextOffsetY) : base(game)
         {
             _landscapeButtons = new[] { leftButtonLandscape, rightButtonLandscape, closeButtonLandscape,
-                new GameButton(adButtonPositionLandscape, adButtonTexture, null, null, null, false, "sounds/button", adButtonScale) };
+                new GameButton(adButtonPositionLandscape, adButtonTexture, scale: adButtonScale) };
             _portraitButtons = new[] { leftButtonPortrait, rightButtonPortrait, closeButtonPortrait,
-                new GameButton(adButtonPositionPortrait, adButtonTexture, null, null, null, false, "sounds/button", adButtonScale) };
+                new GameButton(adButtonPositionPortrait, adButtonTexture, scale: adButtonScale) };
             _imageOffsetLandscape = imageOffsetLandscape;
             _imageOffsetPortrait = imageOffsetPortrait;
             _imageWidthLandscape = imageWidthLandscape;
@@ -150,8 +149,7 @@ namespace WombatUIHelpers
             base.OnVisibleChanged(sender, args);
             if (Visible)
             {
-                _promos = WombatPopupLib.CrossPromos.ToArray();
-                _images = _promos.Select(promo => Texture2D.FromStream(game.GraphicsDevice, new MemoryStream(promo.imageBytes))).ToArray();
+                _images = WombatPopupLib.CrossPromos.Select(promo => Texture2D.FromStream(game.GraphicsDevice, new MemoryStream(promo.imageBytes))).ToArray();
                 _selectedIndex = 0;
             }
         }
@@ -169,7 +167,7 @@ namespace WombatUIHelpers
             }
             else if (button == AD_BUTTON)
             {
-                PopupResult promo = _promos[_selectedIndex];
+                PopupResult promo = WombatPopupLib.CrossPromos[_selectedIndex];
                 SaladAnalytics.Instance.Popups.Click(promo.marketId, String.Concat(promo.id));
                 WombatPopupLib.DoPopupClick(promo);
             }
