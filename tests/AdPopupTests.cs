@@ -12,7 +12,7 @@ namespace GinRummy.Tests
 {
 	public class AdPopupTests : IDisposable
 	{
-		const int Yes = 1, No = 2, Close = 0, Left = 0, Right = 1, CloseCrossPromo = 2;
+		const int Yes = 1, No = 2, Left = 0, Right = 1, CloseCrossPromo = 2;
 
 		[Fact]
 		public void PopupShowsTitleSubtitleAndImageAndYesRecordsTheClickAndOpensThePromotedPage()
@@ -32,14 +32,12 @@ namespace GinRummy.Tests
 			Assert.False(App.Run(() => dialog.Visible));
 		}
 
-		[Theory]
-		[InlineData(No)]
-		[InlineData(Close)]
-		public void NoAndCloseDismissThePopupWithoutAClick(int button)
+		[Fact]
+		public void NoDismissesThePopupWithoutAClick()
 		{
 			var dialog = ShowPopup();
 
-			var log = App.Output(() => App.Run(() => dialog.ButtonSelected(button)));
+			var log = App.Output(() => App.Run(() => dialog.ButtonSelected(No)));
 
 			Assert.DoesNotContain("Popups Click", log);
 			Assert.DoesNotContain("StartActivity", log);

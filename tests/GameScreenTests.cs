@@ -175,29 +175,39 @@ namespace GinRummy.Tests
 		[Fact]
 		public void DeadwoodInfoLaysOutATieOnlyForADrawnRound()
 		{
-			var dialog = new DeadwoodInfoDialog(App.Game);
-			App.Run(() =>
+			// Ends the round with this tap, two cards of stock left, checks the dialog the screen
+			// shows, and continues.
+			void End(string human, int button, Action<DeadwoodInfoDialog> check)
 			{
-				dialog.Initialize();
-				App.Game.SetupDrawMode(dialog);
-				Screen.State = Round("2H 3H 4H 5S 5D 5C 9C 9S 9D AC", "KS QH JC 8D 7S 6H 4C 3D 2S 10C", GameState.RoundComplete, 0, 3).State;
-				dialog.Visible = true;
-				Assert.Equal(new Vector2(800, 580), dialog.landscapeDraw.Buttons[0].Center);
-				dialog.Visible = false;
+				Play(human, "QS QH QD 10D 7S 6H 4C 3D 2S 10S");
+				App.Run(() =>
+				{
+					Screen.State.DrawPile.RemoveRange(2, Screen.State.DrawPile.Count - 2);
+					Screen.ButtonSelected(button);
+				});
+				Assert.True(App.WaitUntil(() => Screen.ActiveChild is DeadwoodInfoDialog, 30));
+				App.Run(() =>
+				{
+					var info = (DeadwoodInfoDialog)Screen.ActiveChild;
+					check(info);
+					info.ButtonSelected(0);
+					Screen.ActiveChild.ButtonSelected(1);
+				});
+			}
 
-				// A big gin with two cards of stock left is scored, not a tie.
-				var m = Round("AH 2H 3H 4H 5H 8S 8D 8C JC QC KC", "KS QH JC 9D 7S 6H 4C 3D 2S 10D", GameState.AskForDiscard, 0, 3);
-				Screen.State = m.State;
-				Screen.DoNext(DrawType.Empty, null, true);
-				Screen.Info = new DeadwoodInfo { WinningIndex = 0, RoundScoreType = ScoreType.BigGin };
-				Screen.Info.PlayerDeadwood.Add(new System.Collections.Generic.List<Card>());
-				Screen.Info.PlayerDeadwood.Add(Screen.State.OpponentPlayer.GetCurrentDeadwood);
-				Screen.State.GameState = GameState.RoundComplete;
-				Assert.False(dialog.WasTie);
-				dialog.Visible = true;
-				Assert.Equal(new Vector2(800, 732), dialog.landscapeDraw.Buttons[0].Center);
-				Assert.Equal(71 + 31, dialog.FinalScore);
-				Screen.ResetGame();
+			AppSettingsManager.AppSettings.ShowDeadwoodInfo = true;
+			// The knock's discard draws the round.
+			End("2H 3H 4H 5S 5D 5C 9C 9S 9D AC KD", 0, info =>
+			{
+				Assert.True(info.WasTie);
+				Assert.Equal(new Vector2(800, 580), info.landscapeDraw.Buttons[0].Center);
+			});
+			// A big gin is scored: the computer's deadwood of 42 and 31.
+			End("AH 2H 3H 4H 5H 8S 8D 8C JC QC KC", 3, info =>
+			{
+				Assert.False(info.WasTie);
+				Assert.Equal(new Vector2(800, 732), info.landscapeDraw.Buttons[0].Center);
+				Assert.Equal(42 + 31, info.FinalScore);
 			});
 		}
 	}
