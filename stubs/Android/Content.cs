@@ -149,16 +149,6 @@ namespace Android.Content.Res
 
     public class ColorStateList
     {
-        readonly int[][] states;
-        readonly int[] colors;
-
-        public ColorStateList(int[][] states, int[] colors)
-        {
-            this.states = states;
-            this.colors = colors;
-        }
-
-        // The colour of the spec with no states (the first colour when there is none), as Android picks it.
-        public int DefaultColor => colors[Math.Max(0, Array.FindIndex(states, s => s.Length == 0))];
+        public ColorStateList(int[][] states, int[] colors) { }
     }
 }

@@ -54,6 +54,6 @@ namespace Android.Gms.Common
 
         public bool ShowErrorDialogFragment(Activity activity, int errorCode, int requestCode) => false;
 
-        public string GetErrorString(int errorCode) => "SUCCESS";
+        public string GetErrorString(int errorCode) => errorCode.ToString();
     }
 }

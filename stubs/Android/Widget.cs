@@ -91,14 +91,9 @@ namespace Android.Widget
     {
         public new class LayoutParams : MarginLayoutParams
         {
-            // As Android keeps them: a slot per verb, -1 (true) once added.
-            readonly int[] rules = new int[22];
-
             public LayoutParams(int width, int height) : base(width, height) { }
 
-            public void AddRule(LayoutRules verb) => rules[(int)verb] = -1;
-
-            public int[] GetRules() => rules;
+            public void AddRule(LayoutRules verb) { }
         }
 
         public RelativeLayout(Context context) : base(context) { }
