@@ -43,6 +43,7 @@ namespace GinRummy
 		Two = 11,
 		[EnumMember]
 		Ace = 12,
+		[EnumMember]
 		None = 13
 	}
 	

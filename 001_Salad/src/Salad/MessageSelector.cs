@@ -1,4 +1,3 @@
-using System;
 using Android.Content;
 
 namespace Salad
@@ -17,7 +16,7 @@ namespace Salad
 
 		public string Select(params int[] ids)
 		{
-			return context.Resources.GetString(ids[Random.Shared.Next(ids.Length)]);
+			return context.Resources.GetString(ids[new SaladRandom().Next(ids.Length)]);
 		}
 	}
 }
