@@ -163,20 +163,17 @@ namespace Android.Views.InputMethods
     {
         // The field that the next line typed goes to.
         Android.Widget.TextView field;
-        Thread keyboard;
 
-        // Android serves only the focused view. The soft keyboard is the console: the next line
-        // typed goes into the field, then its Done action, as a device's keyboard delivers them.
+        // The soft keyboard is the console, read line by line as the user types.
+        internal InputMethodManager() => new Thread(Type) { IsBackground = true }.Start();
+
+        // Android serves only the focused view. The next line typed goes into the field, then its
+        // Done action, as a device's keyboard delivers them.
         public bool ShowSoftInput(View view, ShowFlags flags)
         {
             if (!view.IsFocused)
                 return false;
             field = view as Android.Widget.TextView;
-            if (keyboard == null)
-            {
-                keyboard = new Thread(Type) { IsBackground = true };
-                keyboard.Start();
-            }
             return true;
         }
 
