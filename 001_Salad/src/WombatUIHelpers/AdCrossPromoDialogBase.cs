@@ -188,7 +188,7 @@ namespace WombatUIHelpers
             {
                 return _adButtonShown && _images.Length > 0 ? GameButtonState.ClickableInvisible : GameButtonState.NonClickableInvisible;
             }
-            return GameButtonState.ClickableNormal;
+            return base.GetButtonState(button);
         }
 
         public override void Update(GameTime gameTime)
