@@ -54,7 +54,7 @@ namespace GinRummy
 			}
 			for (int i = 0; i < cards.Count; ++i)
 			{
-				int j = rand.Next(cards.Count);
+				int j = rand.Next(i, cards.Count);
 				var t = cards[j];
 				cards[j] = cards[i];
 				cards[i] = t;
