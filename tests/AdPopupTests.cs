@@ -42,6 +42,16 @@ namespace GinRummy.Tests
 			Assert.DoesNotContain("Popups Click", log);
 			Assert.DoesNotContain("StartActivity", log);
 			Assert.False(App.Run(() => dialog.Visible || App.Game["mainMenu"].ActiveChild != null));
+
+			// A later popup whose image does not decode is not shown with the earlier image.
+			log = App.Output(() => App.Run(() =>
+			{
+				WombatPopupLib.Offered = new PopupResult { id = 8, marketId = "com.example.other", imageBytes = new byte[] { 1, 2, 3 } };
+				dialog.CheckIfPopupShouldBeShown(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1)));
+			}));
+			Assert.Contains("Popup image unusable: 8", log);
+			Assert.DoesNotContain("Popups Impressions", log);
+			Assert.False(App.Run(() => dialog.Visible || App.Game["mainMenu"].ActiveChild != null));
 		}
 
 		[Fact]

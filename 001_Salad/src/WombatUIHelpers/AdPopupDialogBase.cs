@@ -116,7 +116,6 @@ namespace WombatUIHelpers
 
         public virtual void OnPopupVisibleChanged(object sender, EventArgs args)
         {
-            base.OnVisibleChanged(sender, args);
         }
 
         public override void ButtonSelected(int button)
@@ -190,8 +189,8 @@ namespace WombatUIHelpers
                 if(code.StartsWith("zh") || code.StartsWith("ja"))
                 {
                     TextTitle = game.GetResourceString("Crosspromo/PopupTitleAsian");
-                    // Falls back to the fixed title when the lookup returns its own key.
-                    if(TextTitle.CompareTo("Crosspromo/PopupTitleAsian") == 0 || ("Crosspromo/PopupTitleAsian").Length == 0)
+                    // Falls back to the fixed title when the lookup returns its own key or nothing.
+                    if(TextTitle.CompareTo("Crosspromo/PopupTitleAsian") == 0 || TextTitle.Length == 0)
                     {
                         TextTitle = "Check out our game";
                     }
@@ -230,8 +229,10 @@ namespace WombatUIHelpers
 
             try
             {
-                // A decode failure leaves any earlier texture in place and tells the library the
-                // image is unusable.
+                // The earlier texture is released first, so a decode failure leaves none (the
+                // popup is not shown) and tells the library the image is unusable.
+                _textureOfPromoImageFromWeb?.Dispose();
+                _textureOfPromoImageFromWeb = null;
                 _textureOfPromoImageFromWeb = Texture2D.FromStream(game.GraphicsDevice, new MemoryStream(popup.imageBytes));
             }
             catch (Exception)
