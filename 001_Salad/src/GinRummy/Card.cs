@@ -296,6 +296,7 @@ namespace GinRummy
 			if (Marked)
 			{
 				Marked = false;
+				StartMark = TimeSpan.Zero;
 				RenderPos = MarkPosGoal;
 			}
 		}
@@ -389,9 +390,9 @@ namespace GinRummy
 				}
 				var diff = EndMark - StartMark;
 				// Cubic ease-in: halfway through the time the card has covered 12.5% of the
-				// distance.
-				RenderPos.X = MarkPosStart.X + (float)Math.Pow((float)elapsed.Ticks / (float)diff.Ticks, 3) * (MarkPosGoal.X - MarkPosStart.X);
-				RenderPos.Y = MarkPosStart.Y + (float)Math.Pow((float)elapsed.Ticks / (float)diff.Ticks, 3) * (MarkPosGoal.Y - MarkPosStart.Y);
+				// distance. A slide of no length, still waiting for its start, stays at its start.
+				RenderPos.X = MarkPosStart.X + (float)Math.Pow((float)elapsed.Ticks / (float)Math.Max(1, diff.Ticks), 3) * (MarkPosGoal.X - MarkPosStart.X);
+				RenderPos.Y = MarkPosStart.Y + (float)Math.Pow((float)elapsed.Ticks / (float)Math.Max(1, diff.Ticks), 3) * (MarkPosGoal.Y - MarkPosStart.Y);
 			}
 			return false;
 		}

@@ -99,14 +99,13 @@ namespace Salad
 						lang = "en-US";
 
 					// The language folder is put just before the file name, so "a/b.png" becomes
-					// "a/fr/b.png". A path without '/' gets "fr" glued to the front of its name,
-					// "frb.png".
-					return TitleContainer.OpenStream (originalPath.Substring(0, originalPath.LastIndexOf('/') + 1) + lang + originalPath.Substring(originalPath.LastIndexOf('/')));
+					// "a/fr/b.png" and "b.png" becomes "fr/b.png".
+					return TitleContainer.OpenStream (originalPath.Substring(0, originalPath.LastIndexOf('/') + 1) + lang + "/" + originalPath.Substring(originalPath.LastIndexOf('/') + 1));
 				}
 				catch (Java.IO.FileNotFoundException e2)
 				{
 					// Use en-US resource if there are no translations available.
-					return TitleContainer.OpenStream (originalPath.Substring(0, originalPath.LastIndexOf('/') + 1) + DEFAULT_LANGUAGE + originalPath.Substring(originalPath.LastIndexOf('/')));
+					return TitleContainer.OpenStream (originalPath.Substring(0, originalPath.LastIndexOf('/') + 1) + DEFAULT_LANGUAGE + "/" + originalPath.Substring(originalPath.LastIndexOf('/') + 1));
 				}
 			}
 		}
@@ -198,9 +197,9 @@ namespace Salad
 
 		public void SetBackgroundImage(string background)
 		{
-			// A crossfade starts only once two images have been set and the new one differs. The
-			// very first image appears with no fade.
-			if (lastBackgroundImage != null && background != backgroundImage) {
+			// A crossfade starts when an image is already set and the new one differs. The very
+			// first image appears with no fade.
+			if (backgroundImage != null && background != backgroundImage) {
 				backgroundTransitionTime = BaseTransitionTime;
 			}
 

@@ -668,8 +668,13 @@ namespace Salad
 					}
 					else if ( game.IsKeyPressed( Keys.Space ) || game.IsKeyPressed( Keys.Enter ) )
 					{
-						// Fires the focused button without checking its state again.
-						ButtonSelected( curKeyboardButton );
+						// Fires the focused button only while it is clickable, as a touch does.
+						GameButtonState buttonState = GetButtonState( curKeyboardButton );
+						if ( buttonState == GameButtonState.ClickableNormal || buttonState == GameButtonState.ClickableGrey || 
+								buttonState == GameButtonState.ClickableHighlighted || buttonState == GameButtonState.ClickableInvisible )
+						{
+							ButtonSelected( curKeyboardButton );
+						}
 						return;
 					}
 				}

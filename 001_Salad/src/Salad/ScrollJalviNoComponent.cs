@@ -79,7 +79,7 @@ namespace Salad {
                     }
                     else if (touch.State == TouchLocationState.Moved) {
                         if (isScrolling && touch.Id == scrollTouchId) {
-                            float diff = scrollLastTouchPos.Y - touch.Position.Y;
+                            float diff = isVerticalScroll ? scrollLastTouchPos.Y - touch.Position.Y : scrollLastTouchPos.X - touch.Position.X;
                             // Low-pass filter on velocity: each move event pulls the estimate
                             // halfway toward the instantaneous speed. Example: with scrollVel 0, a
                             // 10 px move over a 1/60 s frame gives 600 px/s, so scrollVel becomes

@@ -118,8 +118,9 @@ namespace Salad.Advertising
             int backendAdProviderCount = _backendMediationOrder.GetAdProviderCount();
             for (int backendProviderIndex = 0; backendProviderIndex < backendAdProviderCount; ++backendProviderIndex)
             {
-                // This comparison is exact and case-sensitive. Returns 0 when no entry matches.
-                if (_backendMediationOrder.GetAdProvider(backendProviderIndex).AdMediationProviderMetaData.ProviderId.CompareTo(current.BackendAdProviderInfo.ProviderId) == 0)
+                // Ids are compared lowercased, as in DoesBackendAdProviderExistInGameAdProviders.
+                // Returns 0 when no entry matches.
+                if (_backendMediationOrder.GetAdProvider(backendProviderIndex).AdMediationProviderMetaData.ProviderId.ToLower().CompareTo(current.BackendAdProviderInfo.ProviderId.ToLower()) == 0)
                 {
                     return backendProviderIndex;
                 }

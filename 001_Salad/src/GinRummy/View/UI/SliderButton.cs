@@ -27,10 +27,8 @@ namespace GinRummy.View.UI {
 				if (touches.Count > 0) {
 					TouchLocation touch = touches [0];
 					if (touch.State == TouchLocationState.Pressed) {
-						// On press the offset is stored as Center minus touch, the opposite sign
-						// of the Moved case, so the knob jumps to the mirrored side until the
-						// first move arrives.
-						currentOffset = Center - touch.Position;
+						// On press the knob goes under the finger, as in the Moved case.
+						currentOffset = touch.Position - Center;
 					} else if (touch.State == TouchLocationState.Moved) {
 						currentOffset = touch.Position - Center;
 					}

@@ -117,6 +117,7 @@ namespace Salad.Advertising.AppLovin
                 if (!_client._initialized)
                 {
                     loadAdTask.Finish(false);
+                    return;
                 }
 
                 // Storing the task and starting the load share the lock, so a dispatched result
@@ -133,6 +134,7 @@ namespace Salad.Advertising.AppLovin
                 if (!_client._initialized)
                 {
                     showAdTask.Finish(false);
+                    return;
                 }
 
                 lock (_client)

@@ -168,7 +168,7 @@ namespace Salad.Advertising.Leadbolt
         private class LeadboltVideoAdProvider : LeadboltAdProvider
         {
             public LeadboltVideoAdProvider(LeadboltClient client)
-                : base(client, "reward", BackendInterstitialAdProvidersList.AndroidGooglePlay.Leadbolt)
+                : base(client, "reward", BackendVideoAdProvidersList.AndroidGoogle.Leadbolt)
             {
             }
         }
