@@ -26,10 +26,7 @@ namespace GinRummy.View.UI {
 			if (isSelected) {
 				if (touches.Count > 0) {
 					TouchLocation touch = touches [0];
-					if (touch.State == TouchLocationState.Pressed) {
-						// On press the knob goes under the finger, as in the Moved case.
-						currentOffset = touch.Position - Center;
-					} else if (touch.State == TouchLocationState.Moved) {
+					if (touch.State == TouchLocationState.Pressed || touch.State == TouchLocationState.Moved) {
 						currentOffset = touch.Position - Center;
 					}
 				}
